@@ -4,6 +4,9 @@ using UnityEngine;
 [Serializable]
 public partial class MusicPlayer : MonoBehaviour
 {
+    public Transform musicPrefab;
+    private Transform Mmaneger;
+
     public virtual void Start()
     {
     }

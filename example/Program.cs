@@ -164,7 +164,10 @@ public static class Game
         ball.AddComponent<Rigidbody>();
         ballScript shot = ball.AddComponent<ballScript>();
         shot.player = Add("player");
-        shot.player.AddComponent<Animator>().enabled = false;
+        Animator kick = shot.player.AddComponent<Animator>();
+        kick.enabled = false;
+        kick.clip.Add("kick");
+        shot.player.AddComponent<playerAnim>().ball = ball;
 
         game.ball = ball;
         game.keeper = Add("keeper");

@@ -62,6 +62,36 @@ public class GameTests
     }
 
     [Fact]
+    public void ChargeAndShotPushTheBallWithTheChargeOfEachShot()
+    {
+        Game.Start();
+        Input.held = true;
+        Engine.Frame();
+        Assert.True(Shown("PowerBall"));
+        Input.held = false;
+        Play("hold 37");
+        Assert.Equal((1.9f, 6.7f), ((float)Math.Round(Velocity.x, 4), (float)Math.Round(Velocity.y, 4)));
+        Assert.False(Shown("PowerBall") || Shown("startTxt"));
+        Play("hold 10");
+        Assert.Equal(6.7f, Velocity.y, 4);
+        Play("hit poll", "wait 7", "hold 20");
+        Assert.Equal((1f, 3f), ((float)Math.Round(Velocity.x, 4), (float)Math.Round(Velocity.y, 4)));
+    }
+
+    [Fact]
+    public void ChargeStopsAtItsCapsAndNotOnceFailedAndPowerShowsTheIndicator()
+    {
+        PlayerPrefs.SetInt("power", 1);
+        Game.Start();
+        Assert.True(Shown("indicatorball") && Shown("indicatorline"));
+        Play("hold 200");
+        Assert.Equal((5f, 10f), (Velocity.x, Velocity.y));
+        Play("wait 7", "hold 10");
+        Assert.True(Logic.failed);
+        Assert.Equal((0f, 0f), (Velocity.x, Velocity.y));
+    }
+
+    [Fact]
     public void ShotContactsScoreShowTheirTextsAndSound()
     {
         Game.Start();

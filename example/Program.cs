@@ -44,6 +44,7 @@ public static class Game
         string[] words = line.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
         string arg = words.Length == 2 ? words[1] : "";
         bool isNumber = float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out float number);
+        GameObject camera = objects["Main Camera"];
         switch (words.FirstOrDefault())
         {
             case "hold" when int.TryParse(arg, out int frames) && frames >= 0:
@@ -88,6 +89,11 @@ public static class Game
                 break;
             default:
                 return Usage;
+        }
+        if (objects["Main Camera"] != camera)
+        {
+            // A play scene loaded by this line is first drawn after its first frame.
+            Engine.Frame();
         }
         return Show();
     }
@@ -214,6 +220,8 @@ public static class Game
         }
         game.retryBton = objects["retry"];
 
-        Add("PlayServices").AddComponent<JSUseExample>();
+        GameObject services = Add("PlayServices");
+        services.AddComponent<JSUseExample>();
+        services.AddComponent<PlayServicesBridge>();
     }
 }

@@ -175,6 +175,8 @@ public class GameTests
         PlayerPrefs.SetInt("energy", 0);
         ScoreTwoThenFail();
         Assert.Equal(shown, Shown("retry"));
+        Play("click retry");
+        Assert.Equal(shown ? 1 : 0, Printed("level play"));
     }
 
     [Theory]
@@ -201,6 +203,53 @@ public class GameTests
         Play("wait 7", "hold 0", "ball 4", "wait 0.1");
         string[] unlocked = Regex.Matches(printed.ToString(), "achievement (\\S+)").Select(m => m.Groups[1].Value).ToArray();
         Assert.Equal(new[] { "ACHIEVEMENT_ID_GAMES_1000", "ACHIEVEMENT_ID_SCORE_5", "ACHIEVEMENT_ID_SCORE_10", "ACHIEVEMENT_ID_SCORE_25" }, unlocked);
+    }
+
+    [Fact]
+    public void RetrySpendsEnergyStampsTheRefillAndLoadsPlayAfresh()
+    {
+        Game.Start();
+        ScoreTwoThenFail();
+        GameObject failedRound = Game.objects["Main Camera"];
+        Play("click retry", "wait 0.1");
+        Assert.Equal(9, PlayerPrefs.GetInt("energy"));
+        Assert.InRange(DateTime.Now - DateTime.FromBinary(long.Parse(PlayerPrefs.GetString("time1", "null"))), TimeSpan.Zero, TimeSpan.FromMinutes(1));
+        Assert.True(!failedRound && Game.objects["Main Camera"] && !Logic.failed);
+        Assert.Equal(2, PlayerPrefs.GetInt("gameplayed"));
+    }
+
+    [Fact]
+    public void EnergyStartsAtTenAndRefillsOneUnitPerFiveMinutesCountedOnce()
+    {
+        Game.Start();
+        Assert.Equal(10, PlayerPrefs.GetInt("energy"));
+        PlayerPrefs.SetInt("energy", 5);
+        PlayerPrefs.SetString("time1", DateTime.Now.AddMinutes(-12).ToBinary().ToString());
+        Play("wait 1");
+        Assert.Equal((7, 2), (PlayerPrefs.GetInt("energy"), PlayerPrefs.GetInt("timecount")));
+    }
+
+    [Theory]
+    [InlineData(15, 0, 10)]
+    [InlineData(-3, 0, 0)]
+    [InlineData(9, 12, 10)]
+    [InlineData(3, 60 * 24 * 400, 10)]
+    public void EnergyKeepsItsRangeAndFullOrANewYearClearsTheStamp(int energy, int stampMinutesAgo, int energyAfter)
+    {
+        Game.Start();
+        PlayerPrefs.SetInt("energy", energy);
+        PlayerPrefs.SetString("time1", stampMinutesAgo == 0 ? "null" : DateTime.Now.AddMinutes(-stampMinutesAgo).ToBinary().ToString());
+        Play("wait 0.1");
+        Assert.Equal(energyAfter, PlayerPrefs.GetInt("energy"));
+        Assert.Equal(("null", 0), (PlayerPrefs.GetString("time1", "null"), PlayerPrefs.GetInt("timecount")));
+    }
+
+    [Fact]
+    public void ConnectReachesPlayServicesAndLogsTheConnectedEvent()
+    {
+        Game.Start();
+        Play("click Connect");
+        Assert.Equal(1, Printed("Player Connected Event received"));
     }
 
     [Fact]

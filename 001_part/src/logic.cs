@@ -81,9 +81,13 @@ public class logic : MonoBehaviour
         {
             AudioSource.PlayClipAtPoint(click, transform.position);
         }
-        // Retry costs one energy. FinishFunc hides this button when energy is 0 unless "noenergy"
-        // is set.
+        // Retry costs one energy and starts the refill timer when none runs. FinishFunc hides this
+        // button when energy is 0 unless "noenergy" is set.
         PlayerPrefs.SetInt("energy", (PlayerPrefs.GetInt("energy", 0) - 1));
+        if (PlayerPrefs.GetString("time1", "null") == "null")
+        {
+            PlayerPrefs.SetString("time1", System.DateTime.Now.ToBinary().ToString());
+        }
         Application.LoadLevel("play");
     }
 

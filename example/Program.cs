@@ -55,8 +55,7 @@ public static class Game
                 Engine.Frame();
                 Input.up = false;
                 break;
-            case "hit" when objects.TryGetValue(arg, out GameObject target) && target.GetComponent<Collider>() != null:
-                Collider collider = target.GetComponent<Collider>();
+            case "hit" when objects.TryGetValue(arg, out GameObject target) && target.GetComponent<Collider>() is Collider collider:
                 if (target && target.activeInHierarchy && collider.isTrigger)
                 {
                     objects["ball"].SendMessage("OnTriggerEnter", collider);

@@ -227,6 +227,14 @@ public class GameTests
         PlayerPrefs.SetString("time1", DateTime.Now.AddMinutes(-12).ToBinary().ToString());
         Play("wait 1");
         Assert.Equal((7, 2), (PlayerPrefs.GetInt("energy"), PlayerPrefs.GetInt("timecount")));
+        // Stamped in January, 12 minutes before this time of day, with all whole days already granted.
+        DateTime now = DateTime.Now;
+        int granted = (now - now.AddMonths(1 - now.Month)).Days * 288;
+        PlayerPrefs.SetInt("energy", 5);
+        PlayerPrefs.SetInt("timecount", granted);
+        PlayerPrefs.SetString("time1", now.AddMonths(1 - now.Month).AddMinutes(-12).ToBinary().ToString());
+        Play("wait 1");
+        Assert.Equal((7, granted + 2), (PlayerPrefs.GetInt("energy"), PlayerPrefs.GetInt("timecount")));
     }
 
     [Theory]

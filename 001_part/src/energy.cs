@@ -52,17 +52,17 @@ public class energy : MonoBehaviour
             for (int i = 1; i < PlayerPrefs.GetInt("energySize", 10) + 1; i++)
             {
                 // This is a minute stamp without the year. For example, 3 March 14:05 gives 3*1440
-                // + 14*60 + 5 + 3*43829 = 136652.
+                // + 14*60 + 5 + 59*1440 = 90125 (59 days of January and February in a common year).
                 days = oldDate.Day * 1440;
                 hours = oldDate.Hour * 60;
                 min = oldDate.Minute;
-                month = oldDate.Month * 43829;
+                month = (oldDate.DayOfYear - oldDate.Day) * 1440;
                 total = days + hours + min + month;
 
                 days1 = nowDate.Day * 1440;
                 hours1 = nowDate.Hour * 60;
                 min1 = nowDate.Minute;
-                month1 = nowDate.Month * 43829;
+                month1 = (nowDate.DayOfYear - nowDate.Day) * 1440;
                 total1 = days1 + hours1 + min1 + month1;
                 // Each unit already granted moves "now" back 5 minutes, so elapsed time is never
                 // counted twice. For example, 12 minutes elapsed grants 2 units (12, then 7), then

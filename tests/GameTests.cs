@@ -229,10 +229,11 @@ public class GameTests
         Assert.Equal((7, 2), (PlayerPrefs.GetInt("energy"), PlayerPrefs.GetInt("timecount")));
         // Stamped in January, 12 minutes before this time of day, with all whole days already granted.
         DateTime now = DateTime.Now;
-        int granted = (now - now.AddMonths(1 - now.Month)).Days * 288;
+        DateTime january = now.AddMonths(1 - now.Month);
+        int granted = (now - january).Days * 288;
         PlayerPrefs.SetInt("energy", 5);
         PlayerPrefs.SetInt("timecount", granted);
-        PlayerPrefs.SetString("time1", now.AddMonths(1 - now.Month).AddMinutes(-12).ToBinary().ToString());
+        PlayerPrefs.SetString("time1", january.AddMinutes(-12).ToBinary().ToString());
         Play("wait 1");
         Assert.Equal((7, granted + 2), (PlayerPrefs.GetInt("energy"), PlayerPrefs.GetInt("timecount")));
     }

@@ -8,7 +8,7 @@ public class ballScript : MonoBehaviour
 {
     public float speedX;
     public float speedY;
-    private float speedprecent;
+    private float speedFraction;
 
     public AudioClip bounce;
     public AudioClip poll;
@@ -178,12 +178,12 @@ public class ballScript : MonoBehaviour
                     speedY = 500f;
                 }
                 PowerBall.SetActive(true);
-                speedprecent = speedX / 120f;
-                if (speedprecent > 1f)
+                speedFraction = speedX / 120f;
+                if (speedFraction > 1f)
                 {
-                    speedprecent = 1f;
+                    speedFraction = 1f;
                 }
-                indicatorball.transform.position = new Vector3(indicatorball.transform.position.x, 3.5f * speedprecent, indicatorball.transform.position.z);
+                indicatorball.transform.position = new Vector3(indicatorball.transform.position.x, 3.5f * speedFraction, indicatorball.transform.position.z);
             }
 
             if (Input.GetMouseButtonUp(0))

@@ -5,7 +5,7 @@ using UnityEngine;
 public partial class MusicPlayer : MonoBehaviour
 {
     public Transform musicPrefab;
-    private Transform Mmaneger;
+    private Transform musicManager;
 
     public virtual void Start()
     {
@@ -16,9 +16,9 @@ public partial class MusicPlayer : MonoBehaviour
         // The tag check keeps a second copy from spawning each frame or per scene.
         if (!GameObject.FindGameObjectWithTag("MM"))
         {
-            Mmaneger = (Transform)Instantiate(musicPrefab, this.transform.position, Quaternion.identity);
-            Mmaneger.name = musicPrefab.name;
-            DontDestroyOnLoad(Mmaneger);
+            musicManager = (Transform)Instantiate(musicPrefab, this.transform.position, Quaternion.identity);
+            musicManager.name = musicPrefab.name;
+            DontDestroyOnLoad(musicManager);
         }
     }
 

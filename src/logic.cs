@@ -312,7 +312,7 @@ public class logic : MonoBehaviour
                 }
                 else
                 {
-                    timer -= Time.deltaTime * 1f;
+                    timer -= Time.deltaTime;
                 }
             }
         }

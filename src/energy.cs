@@ -46,8 +46,7 @@ public class energy : MonoBehaviour
         {
             // "time1" holds a DateTime.ToBinary value as text. The string "null" means no refill
             // is pending.
-            long temp = Convert.ToInt64(PlayerPrefs.GetString("time1", "null"));
-            oldDate = DateTime.FromBinary(temp);
+            oldDate = DateTime.FromBinary(Convert.ToInt64(PlayerPrefs.GetString("time1", "null")));
             nowDate = DateTime.Now;
             for (int i = 1; i < PlayerPrefs.GetInt("energySize", 10) + 1; i++)
             {

@@ -75,7 +75,7 @@ public class ballScript : MonoBehaviour
 
     void OnCollisionEnter(Collision col)
     {
-        if (col.gameObject.name == ("floor"))
+        if (col.gameObject.name == "floor")
         {
             if (!noSound)
             {
@@ -88,7 +88,7 @@ public class ballScript : MonoBehaviour
             }
         }
 
-        if (col.gameObject.name == ("poll"))
+        if (col.gameObject.name == "poll")
         {
             if (!noSound)
             {
